@@ -57,7 +57,7 @@ public class CloudSave_IOS : MonoBehaviour {
 			yield return null;
 		}
 		
-		// On error only the local results string is set; the player sees no message.
+		// On error the player is shown the results text.
 		if (operation.error.HasValue == true) {
 			switch (operation.error.Value) {
 				case JCloudDocumentError.PluginError:
@@ -72,6 +72,7 @@ public class CloudSave_IOS : MonoBehaviour {
 					results = "Could not download text file. Please retry.";
 					break;
 			}
+			IOSNativePopUpManager.showMessage("iCloud", results);
 		} else {
 			byte[] textBytes = operation.result as byte[];
 

@@ -15,6 +15,13 @@ public class CommunityManager : MonoBehaviour {
 	private static string friendListText = string.Empty;
 
 	/// <summary>
+	/// The URL shortener's address, from the SHORTENER_URL setting.
+	/// </summary>
+	private static string ShortenerURL() {
+		return Environment.GetEnvironmentVariable("SHORTENER_URL") ?? "https://www.googleapis.com/urlshortener/v1/url";
+	}
+
+	/// <summary>
 	/// Returns a cached short code, or derives one from a per-install GUID; a cached value
 	/// containing "-" is treated as invalid and rebuilt.
 	/// </summary>
@@ -47,7 +54,7 @@ public class CommunityManager : MonoBehaviour {
 		
 		string url = unique_id;
 		
-		var httprequest = (HttpWebRequest)WebRequest.Create("https://www.googleapis.com/urlshortener/v1/url?key="+key);
+		var httprequest = (HttpWebRequest)WebRequest.Create(ShortenerURL() + "?key="+key);
 		try
 		{
 			httprequest.ServicePoint.Expect100Continue = false;
@@ -115,7 +122,7 @@ public class CommunityManager : MonoBehaviour {
 				key = GoogleShorterURL_API_KEY_IOS;
 			}
 			
-			var httprequest2 = (HttpWebRequest)WebRequest.Create("https://www.googleapis.com/urlshortener/v1/url?key="+key+"&shortUrl="+ Uri.EscapeDataString(url));
+			var httprequest2 = (HttpWebRequest)WebRequest.Create(ShortenerURL() + "?key="+key+"&shortUrl="+ Uri.EscapeDataString(url));
 			using (var httpResponse = (HttpWebResponse)httprequest2.GetResponse())
 			{
 				using (var streamReader = httpResponse.GetResponseStream())
