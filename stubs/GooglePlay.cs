@@ -107,15 +107,17 @@ public class GooglePlaySavedGamesManager {
 	}
 
 	public void LoadAvailableSavedGames() {
-		if(Folder != null) {
-			AvailableGameSaves = Directory.GetFiles(Folder).Select(f => Read(f).meta).ToList();
+		string folder = Folder;
+		if(folder != null) {
+			AvailableGameSaves = Directory.GetFiles(folder).Select(f => Read(f).meta).ToList();
 			ActionAvailableGameSavesLoaded(new GooglePlayResult { isSuccess = true, message = "loaded" });
 		}
 	}
 
 	public void LoadSpanshotByName(string name) {
-		if(Folder != null) {
-			GP_Snapshot snapshot = Read(Path.Combine(Folder, name));
+		string folder = Folder;
+		if(folder != null) {
+			GP_Snapshot snapshot = Read(Path.Combine(folder, name));
 			known[name] = snapshot.meta.LastModifiedTimestamp;
 			ActionGameSaveLoaded(new GP_SpanshotLoadResult { isSuccess = true, message = "loaded", Snapshot = snapshot });
 		}
@@ -123,15 +125,17 @@ public class GooglePlaySavedGamesManager {
 
 	// A write over a cloud version that this game has not seen is a conflict for the game to resolve.
 	public void CreateNewSnapshot(string name, string description, Texture2D coverImage, byte[] bytes, long playedTime) {
-		if(Folder == null) {
+		string folder = Folder;
+		if(folder == null) {
 			return;
 		}
 		GP_Snapshot snapshot = new GP_Snapshot { bytes = bytes, meta = new GP_SnapshotMeta {
 			Title = name, Description = description, LastModifiedTimestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() } };
-		string path = Path.Combine(Folder, name);
+		string path = Path.Combine(folder, name);
+		GP_Snapshot cloud = File.Exists(path) ? Read(path) : null;
 		long seen;
-		if(File.Exists(path) && !(known.TryGetValue(name, out seen) && seen == Read(path).meta.LastModifiedTimestamp)) {
-			ActionConflict(new GP_SnapshotConflict { Snapshot = snapshot, ConflictingSnapshot = Read(path) });
+		if(cloud != null && !(known.TryGetValue(name, out seen) && seen == cloud.meta.LastModifiedTimestamp)) {
+			ActionConflict(new GP_SnapshotConflict { Snapshot = snapshot, ConflictingSnapshot = cloud });
 		} else {
 			Write(snapshot);
 		}

@@ -27,9 +27,10 @@ public static class JCloudDocument {
 		if(folder == null) {
 			return new JCloudDocumentOperation { error = JCloudDocumentError.NativeError };
 		}
-		if(!File.Exists(Path.Combine(folder, path))) {
+		string file = Path.Combine(folder, path);
+		if(!File.Exists(file)) {
 			return new JCloudDocumentOperation { error = JCloudDocumentError.DocumentNotFound };
 		}
-		return new JCloudDocumentOperation { result = File.ReadAllBytes(Path.Combine(folder, path)) };
+		return new JCloudDocumentOperation { result = File.ReadAllBytes(file) };
 	}
 }
