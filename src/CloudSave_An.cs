@@ -77,6 +77,7 @@ public class CloudSave_An : MonoBehaviour {
 			// reporting.
 			if(ifCheckLoadTimeout) {
 				ifCheckLoadTimeout = false;
+				CloudSaveManager.GetInstance().loadingText.gameObject.SetActive(false);
 				AndroidMessage.Create("Fail", "Available Game Saves Load failed");
 			}
 		}, 8f);
@@ -163,6 +164,7 @@ public class CloudSave_An : MonoBehaviour {
 		                                                                     Screenshot, 
 		                                                                     StaticDataManager.GameProfileToByteArray(), 
 		                                                                     TotalPlayedTime);
+		Destroy(Screenshot);
 		// ActionGameSaveResult clears ifTimeOutCheck; if it is still set after 8 seconds the save
 		// is reported as failed.
 		yield return new WaitForSeconds(8);

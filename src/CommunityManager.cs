@@ -138,6 +138,7 @@ public class CommunityManager : MonoBehaviour {
 		}
 		catch (Exception)
 		{
+			url = string.Empty;
 		}
 		
 		url = url.Replace("http://", string.Empty).Replace("/", string.Empty);

@@ -59,8 +59,8 @@ public class HiFriendManager : MonoBehaviour {
 	
 	void OnServerInitialized()
 	{
-		// Game name is "Name=Lv.N=Code"; OnConnectedToServer reads name from part 0 and code from
-		// part 2, so a "=" in the name shifts the parts.
+		// Game name is "Name=Lv.N=Code"; OnConnectedToServer reads the name before the last "=Lv."
+		// and the code after the last "=", so a "=" in the name is kept.
 		MasterServer.RegisterHost("MC_HiFriend_" + CommunityManager.getCommunityCode(), StaticDataManager.getInstance().GetGameProfile().getUserDisplayName() + "=Lv." + 
 		                          StaticDataManager.getInstance().GetGameProfile().getUserLv() + "=" + CommunityManager.getCommunityCode());
 	}
@@ -124,8 +124,8 @@ public class HiFriendManager : MonoBehaviour {
 	void OnConnectedToServer() {
 		PopUpBoardScript.CallNoticeBox(GameText.getInstance().Notice_notice, GameText.getInstance().HiFriend_InputSuccess, delegate() {
 			DataObject.MiniUserProfile newFriend = new DataObject.MiniUserProfile();
-			newFriend.setUserName(hostDataList[0].gameName.Split('=')[0]);
-			newFriend.setUserID(hostDataList[0].gameName.Split('=')[2]);
+			newFriend.setUserName(hostDataList[0].gameName.Substring(0, hostDataList[0].gameName.LastIndexOf("=Lv.")));
+			newFriend.setUserID(hostDataList[0].gameName.Substring(hostDataList[0].gameName.LastIndexOf('=') + 1));
 			// The friend is added only after the notice is confirmed, followed by the gem reward.
 			StaticDataManager.getInstance().GetGameProfile().getUserFriendList().Add(newFriend);
 			

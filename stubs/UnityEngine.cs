@@ -157,6 +157,9 @@ namespace UnityEngine {
 		public void StartCoroutine(IEnumerator routine) {
 			EngineHost.Step(routine);
 		}
+
+		// Frees a texture; with no renderer it holds nothing to free.
+		public static void Destroy(Texture2D texture) {}
 	}
 
 	public class Transform : Component {

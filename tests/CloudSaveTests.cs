@@ -82,6 +82,7 @@ public class CloudSaveTests : GameTest {
 		Program.Do("load");
 		Program.Do("wait 8");
 		Assert.Contains("[Android dialog] Fail: Available Game Saves Load failed", output.ToString());
+		Assert.False(Program.cloudSave.loadingText.gameObject.activeSelf);
 		Program.Do("load");
 		Assert.Equal(Texts.CloudSave_LoadSuccess, Board);
 	}
