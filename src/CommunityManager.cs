@@ -12,7 +12,7 @@ public class CommunityManager : MonoBehaviour {
 	private const string GoogleShorterURL_API_KEY_IOS = "YOUR_GOOGLE_API_KEY_IOS";
 	private const string GoogleShorterURL_API_KEY_AN = "YOUR_GOOGLE_API_KEY_ANDROID";
 
-	private static string friendListText = string.Empty;
+	private static string errorText = string.Empty;
 
 	/// <summary>
 	/// The URL shortener's address, from the SHORTENER_URL setting.
@@ -73,11 +73,11 @@ public class CommunityManager : MonoBehaviour {
 			// Get the response
 			using (var httpResponse = (HttpWebResponse)httprequest.GetResponse())
 			{
-				using (var streamReader = httpResponse.GetResponseStream())
+				using (var responseStream = httpResponse.GetResponseStream())
 				{
-					using (StreamReader readerr = new StreamReader(streamReader))
+					using (StreamReader reader = new StreamReader(responseStream))
 					{
-						string result = readerr.ReadToEnd();
+						string result = reader.ReadToEnd();
 						
 						// Only the captured id is kept; if nothing matches, url becomes an empty
 						// string.
@@ -92,7 +92,7 @@ public class CommunityManager : MonoBehaviour {
 		catch (Exception e)
 		{
 			// Any request error is swallowed and url keeps the GUID.
-			friendListText = e.ToString();
+			errorText = e.ToString();
 		}
 		
 		
@@ -110,8 +110,8 @@ public class CommunityManager : MonoBehaviour {
 		return url;
 	}
 	
-	public static string getCommunityUUID(string ConnumityCode) {
-		string url = "http://goo.gl/" + ConnumityCode;
+	public static string getCommunityUUID(string CommunityCode) {
+		string url = "http://goo.gl/" + CommunityCode;
 		try
 		{
 			string key = string.Empty;
@@ -122,14 +122,14 @@ public class CommunityManager : MonoBehaviour {
 				key = GoogleShorterURL_API_KEY_IOS;
 			}
 			
-			var httprequest2 = (HttpWebRequest)WebRequest.Create(ShortenerURL() + "?key="+key+"&shortUrl="+ Uri.EscapeDataString(url));
-			using (var httpResponse = (HttpWebResponse)httprequest2.GetResponse())
+			var httprequest = (HttpWebRequest)WebRequest.Create(ShortenerURL() + "?key="+key+"&shortUrl="+ Uri.EscapeDataString(url));
+			using (var httpResponse = (HttpWebResponse)httprequest.GetResponse())
 			{
-				using (var streamReader = httpResponse.GetResponseStream())
+				using (var responseStream = httpResponse.GetResponseStream())
 				{
-					using (StreamReader readerr = new StreamReader(streamReader))
+					using (StreamReader reader = new StreamReader(responseStream))
 					{
-						string result = readerr.ReadToEnd();
+						string result = reader.ReadToEnd();
 						Match match = Regex.Match(result, "\"longUrl\": ?\"(?<longUrl>.+)\"");
 						url = match.Groups["longUrl"].Value;
 					}
