@@ -71,7 +71,7 @@ public class CommunityManager : MonoBehaviour {
 			}
 			
 			// Get the response
-			using (var httpResponse = (HttpWebResponse)httprequest.GetResponse())
+			using (var httpResponse = httprequest.GetResponse())
 			{
 				using (var responseStream = httpResponse.GetResponseStream())
 				{
@@ -122,8 +122,8 @@ public class CommunityManager : MonoBehaviour {
 				key = GoogleShorterURL_API_KEY_IOS;
 			}
 			
-			var httprequest = (HttpWebRequest)WebRequest.Create(ShortenerURL() + "?key="+key+"&shortUrl="+ Uri.EscapeDataString(url));
-			using (var httpResponse = (HttpWebResponse)httprequest.GetResponse())
+			var httprequest = WebRequest.Create(ShortenerURL() + "?key="+key+"&shortUrl="+ Uri.EscapeDataString(url));
+			using (var httpResponse = httprequest.GetResponse())
 			{
 				using (var responseStream = httpResponse.GetResponseStream())
 				{
