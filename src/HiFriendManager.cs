@@ -72,9 +72,9 @@ public class HiFriendManager : MonoBehaviour {
 		}
 		
 		List<DataObject.MiniUserProfile> invitedList = StaticDataManager.getInstance().GetGameProfile().getUserFriendList();
-		foreach(DataObject.MiniUserProfile MUP in invitedList) {
+		foreach(DataObject.MiniUserProfile friend in invitedList) {
 			// Entering a code already in the list is rejected before any server lookup.
-			if(MUP.getUserID() == friendIDField.text) {
+			if(friend.getUserID() == friendIDField.text) {
 				PopUpBoardScript.CallNoticeBox(GameText.getInstance().Notice_notice, GameText.getInstance().HiFriend_Inputed, delegate() {} );
 				return;
 			}
