@@ -84,7 +84,7 @@ public class MultiPlayer_ChatBox : MonoBehaviour {
 		// one is enough unless a message holds its own newlines.
 		if(splitSize > 6) {
 			string newContentText = string.Empty;
-			for(int splitIndex = 1;splitIndex < chatContent.text.Split('\n').Length;splitIndex++) {
+			for(int splitIndex = 1;splitIndex < splitSize;splitIndex++) {
 				if(newContentText == string.Empty) {
 					newContentText = chatContent.text.Split('\n')[splitIndex];
 				} else {
