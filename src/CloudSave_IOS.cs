@@ -81,9 +81,7 @@ public class CloudSave_IOS : MonoBehaviour {
 			if(loadedProfile == null) {
 				IOSNativePopUpManager.showMessage("Load Save", "Load save file.");
 			} else {
-				string RestoreGameProfileContent = "";
-				
-				RestoreGameProfileContent = GameText.getInstance().Common_CharacterName + " : " + loadedProfile.getUserDisplayName();
+				string RestoreGameProfileContent = GameText.getInstance().Common_CharacterName + " : " + loadedProfile.getUserDisplayName();
 				RestoreGameProfileContent = RestoreGameProfileContent + "\n" + 
 					GameText.getInstance().Common_HighestMission + " : " + loadedProfile.getUserCurrentMissionId();
 				RestoreGameProfileContent = RestoreGameProfileContent + "\n" + 
@@ -128,9 +126,7 @@ public class CloudSave_IOS : MonoBehaviour {
 				IOSNativePopUpManager.showMessage("Load Save", "Load save file.");
 			} else {
 
-				string RestoreGameProfileContent = "";
-				
-				RestoreGameProfileContent = GameText.getInstance().Common_CharacterName + " : " + loadedProfile.getUserDisplayName();
+				string RestoreGameProfileContent = GameText.getInstance().Common_CharacterName + " : " + loadedProfile.getUserDisplayName();
 				RestoreGameProfileContent = RestoreGameProfileContent + "\n" + 
 					GameText.getInstance().Common_HighestMission + " : " + loadedProfile.getUserCurrentMissionId();
 				RestoreGameProfileContent = RestoreGameProfileContent + "\n" + 
