@@ -162,7 +162,7 @@ public class CloudSave_An : MonoBehaviour {
 		SA_Singleton<GooglePlaySavedGamesManager>.instance.CreateNewSnapshot(currentSaveName, 
 		                                                                     description, 
 		                                                                     Screenshot, 
-		                                                                     StaticDataManager.GameProfileToByteArray(), 
+		                                                                     gameProfilebyte, 
 		                                                                     TotalPlayedTime);
 		Destroy(Screenshot);
 		// ActionGameSaveResult clears ifTimeOutCheck; if it is still set after 8 seconds the save
